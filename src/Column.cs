@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using DevExpress.XtraEditors.Controls;
-using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 

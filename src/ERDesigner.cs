@@ -22,7 +22,6 @@ using System.Linq;
 
 namespace Kingdee.BOS.SQLDesigner
 {
-    public delegate void AfterAddSelectFieldHandler(SelectBoards<WNField> fieldUI);
     /// <summary>
     /// Summary description for ERDesigner.
     /// </summary>
@@ -472,8 +471,8 @@ namespace Kingdee.BOS.SQLDesigner
             if (mainTable == null)
                 return ResManager.LoadKDString("请指定某一实体为主实体", "002483030026137", SubSystemType.BOS);
             // An empty string here means there is nothing to combine yet, for example while the
-            // canvas is still being set up or no table has a ticked column.
-            if (isSysReportForm || notSysfields.Count == 0 || querySqls.Count == 0)
+            // canvas is still being set up or the main table has no ticked column.
+            if (isSysReportForm || notSysfields.Count == 0 || querySqls.Count == 0 || !querySqls.ContainsKey(mainTable))
             {
                 return "";//还在初始化完成界面
             }
@@ -986,9 +985,92 @@ namespace Kingdee.BOS.SQLDesigner
             return false;
         }
 
-        private ArrowCollection OrderedArrows()
+        /// <summary>
+        /// 按连接顺序排列箭头: each arrow touches a table that an arrow before it, or the main
+        /// table, has already brought into the FROM clause. Arrows with a table that has no query
+        /// are left out, and so are arrows that no chain of arrows links to the main table.
+        /// </summary>
+        private List<Arrow> OrderedArrows(Table mainTable, Dictionary<Table, string> querySqls)
         {
-            return null;
+            List<Arrow> ordered = new List<Arrow>();
+            List<Arrow> rest = new List<Arrow>();
+            foreach (Arrow arrow in Arrows)
+            {
+                if (!querySqls.ContainsKey(arrow.Origin) || !querySqls.ContainsKey(arrow.Destination))
+                    continue;
+                if (arrow.Origin == mainTable || arrow.Destination == mainTable)
+                    ordered.Add(arrow);
+                else
+                    rest.Add(arrow);
+            }
+            // An arrow that shares a table with an ordered arrow touches a table already joined.
+            for (int i = 0; i < ordered.Count; i++)
+            {
+                List<Arrow> next = rest.FindAll(arrow => comparArrow(ordered[i], arrow) >= 0);
+                ordered.AddRange(next);
+                rest.RemoveAll(next.Contains);
+            }
+            return ordered;
+        }
+
+        /// <summary>
+        /// 组装SQL的FROM部分: the main table, then one join for each other table, cut from the text
+        /// that Arrow2Sql writes for the arrow that reaches it. A further arrow between two tables
+        /// already joined adds its condition to the ON of the later one's join. Returns "" when a
+        /// table with a query is not linked to the main table.
+        /// </summary>
+        private string BuildFromClause(Table mainTable, Dictionary<Table, string> querySqls)
+        {
+            List<Table> joinedTables = new List<Table>();
+            Dictionary<Table, StringBuilder> joins = new Dictionary<Table, StringBuilder>();
+            joinedTables.Add(mainTable);
+            foreach (Arrow arrow in OrderedArrows(mainTable, querySqls))
+            {
+                // Arrow2Sql writes the origin's subquery, then the join type with the
+                // destination's subquery, then " ON " and the condition.
+                string arrowSql = Arrow2Sql(arrow);
+                int joinPos = arrowSql.IndexOf(ArrayJoin[0][arrow.linkIndex]);
+                int onPos = arrowSql.IndexOf(" ON ", joinPos);
+                int originPos = joinedTables.IndexOf(arrow.Origin);
+                int destinationPos = joinedTables.IndexOf(arrow.Destination);
+                if (originPos >= 0 && destinationPos >= 0)
+                {
+                    Table later = originPos > destinationPos ? arrow.Origin : arrow.Destination;
+                    joins[later].Append(" AND ").Append(arrowSql.Substring(onPos + " ON ".Length).TrimEnd());
+                }
+                else if (originPos >= 0)
+                {
+                    joinedTables.Add(arrow.Destination);
+                    joins.Add(arrow.Destination, new StringBuilder(arrowSql.Substring(joinPos).TrimEnd()));
+                }
+                else
+                {
+                    // The origin joins the destination: LEFT and RIGHT swap, so that the join
+                    // keeps the rows that the arrow's join type keeps.
+                    int linkIndex = arrow.linkIndex == 1 ? 2 : arrow.linkIndex == 2 ? 1 : arrow.linkIndex;
+                    joinedTables.Add(arrow.Origin);
+                    joins.Add(arrow.Origin, new StringBuilder(ArrayJoin[0][linkIndex])
+                        .Append(arrowSql.Substring(0, joinPos).TrimEnd())
+                        .Append(arrowSql.Substring(onPos).TrimEnd()));
+                }
+            }
+            if (joinedTables.Count < querySqls.Count)
+                return "";
+
+            StringBuilder strbuild = new StringBuilder();
+            strbuild.Append("FROM").Append(" (").Append(Environment.NewLine);
+            strbuild.Append(" \t").Append(mainTable.GetTablePlaceholder()).Append(Environment.NewLine);
+            strbuild.Append(" ) ").Append(mainTable.GetAlias());
+            foreach (Table table in joinedTables)
+            {
+                if (table != mainTable)
+                    strbuild.Append(Environment.NewLine).Append(joins[table]);
+            }
+            foreach (var item in querySqls)
+            {
+                strbuild.Replace(item.Key.GetTablePlaceholder(), item.Value);
+            }
+            return strbuild.ToString();
         }
 
         private string GetColumnName(Table table, string text, CheckedListBoxItem field)

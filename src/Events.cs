@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Kingdee.BOS.Core.Metadata.WNReport.SQLHelper;
 
 using DevExpress.XtraEditors.Controls;
 using Kingdee.BOS.Core.Metadata;

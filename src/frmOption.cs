@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Kingdee.BOS.Core.Metadata.WNReport.SQLHelper;
 using Kingdee.BOS.Core.Metadata;
 
 namespace Kingdee.BOS.SQLDesigner
