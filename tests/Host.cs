@@ -87,6 +87,15 @@ namespace Kingdee.BOS.SQLDesigner.Tests
         }
 
         /// <summary>
+        /// Sets a link's join type and operator, as the link dialog does.
+        /// </summary>
+        internal static void SetJoin(Arrow arrow, int linkIndex, int equalIndex)
+        {
+            typeof(Arrow).GetField("linkIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(arrow, linkIndex);
+            typeof(Arrow).GetField("equalIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(arrow, equalIndex);
+        }
+
+        /// <summary>
         /// A point in the middle of an arrow between two rows at the same height: tables in one
         /// row (AutoArrange) linked at the same row index.
         /// </summary>

@@ -20,8 +20,8 @@ namespace Kingdee.BOS.SQLDesigner.Tests
             t3.Size = new System.Drawing.Size(200, 180);
             Arrow a1 = designer.AddArrow(t1, 0, t2, 0);
             Arrow a2 = designer.AddArrow(t2, 1, t3, 1);
-            SetJoin(a1, 2, 4);
-            SetJoin(a2, 1, 5);
+            Host.SetJoin(a1, 2, 4);
+            Host.SetJoin(a2, 1, 5);
             designer.ShowCheckBox = false;
             designer.LCID = 2052;
             MemoryStream stream = new MemoryStream();
@@ -65,12 +65,6 @@ namespace Kingdee.BOS.SQLDesigner.Tests
 
             Host.AddTable(designer, "A", "t1", true, "FID").TableID = null;
             Assert.Throws<ArgumentNullException>(() => designer.SaveTo(new MemoryStream()));
-        }
-
-        private static void SetJoin(Arrow arrow, int linkIndex, int equalIndex)
-        {
-            typeof(Arrow).GetField("linkIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(arrow, linkIndex);
-            typeof(Arrow).GetField("equalIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(arrow, equalIndex);
         }
 
         private static string Describe(Arrow arrow)

@@ -75,7 +75,7 @@ namespace Kingdee.BOS.SQLDesigner.Tests
             Table customer = Host.AddTable(designer, "BD_Customer", "t2", false, "FCustId", "FNumber");
             Table material = Host.AddTable(designer, "BD_Material", "t3", false, "FNumber", "+FName");
             designer.AddArrow(order, 1, customer, 0);
-            SetJoin(designer.AddArrow(material, 0, customer, 1), 1, 0);
+            Host.SetJoin(designer.AddArrow(material, 0, customer, 1), 1, 0);
 
             string sql = designer.BuildSql(() => "");
 
@@ -94,7 +94,7 @@ namespace Kingdee.BOS.SQLDesigner.Tests
             Table order = Host.AddTable(designer, "SAL_Order", "t1", true, "+FBillNo", "FCustId", "FQty");
             Table customer = Host.AddTable(designer, "BD_Customer", "t2", false, "FCustId", "+FName");
             designer.AddArrow(order, 1, customer, 0);
-            SetJoin(designer.AddArrow(order, 2, customer, 0), 0, 2);
+            Host.SetJoin(designer.AddArrow(order, 2, customer, 0), 0, 2);
 
             string sql = designer.BuildSql(() => "");
 
@@ -152,12 +152,6 @@ namespace Kingdee.BOS.SQLDesigner.Tests
 
             Assert.Equal(new[] { "FNUMBER", "FAUXPROPID", "FAUXPROPID_FF100001", "FAUXPROPID_FF100002" }, Array.ConvertAll(rows[0], name => name.ToUpper()));
             Assert.Equal(new[] { "C10", "Red;Big", "Red", "Big" }, rows[1]);
-        }
-
-        private static void SetJoin(Arrow arrow, int linkIndex, int equalIndex)
-        {
-            typeof(Arrow).GetField("linkIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(arrow, linkIndex);
-            typeof(Arrow).GetField("equalIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(arrow, equalIndex);
         }
 
         /// <summary>
