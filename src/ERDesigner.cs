@@ -1358,8 +1358,12 @@ namespace Kingdee.BOS.SQLDesigner
 
         internal void fireArrowSelect(Arrow arrow)
         {
+            // The table that was selected loses its red border with the selection.
             if (currentTablePanel != null)
+            {
+                currentTablePanel.Appearance.BorderColor = Color.Empty;
                 currentTablePanel = null;
+            }
             // Selecting a different arrow clears the old one's selected state first; picking the
             // same arrow again returns without raising ArrowSelected.
             if (currentArrow == null)

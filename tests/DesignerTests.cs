@@ -127,6 +127,7 @@ namespace Kingdee.BOS.SQLDesigner.Tests
                 Assert.Same(arrow, designer.CurrentArrow);
                 Assert.True(arrow.Selected);
                 Assert.Null(designer.CurrentTablePanel);
+                Assert.Equal(Color.Empty, t1.Appearance.BorderColor);
 
                 Assert.True(designer.RemoveArrow(arrow));
                 Assert.Null(designer.CurrentArrow);
