@@ -986,9 +986,10 @@ namespace Kingdee.BOS.SQLDesigner
         }
 
         /// <summary>
-        /// 按连接顺序排列箭头: each arrow touches a table that an arrow before it, or the main
-        /// table, has already brought into the FROM clause. Arrows with a table that has no query
-        /// are left out, and so are arrows that no chain of arrows links to the main table.
+        /// 按连接顺序排列箭头
+        /// Each arrow touches a table that the main table or an arrow before it has already brought
+        /// into the FROM clause. Arrows with a table that has no query are left out, and so are
+        /// arrows that no chain of arrows links to the main table.
         /// </summary>
         private List<Arrow> OrderedArrows(Table mainTable, Dictionary<Table, string> querySqls)
         {
@@ -1014,10 +1015,11 @@ namespace Kingdee.BOS.SQLDesigner
         }
 
         /// <summary>
-        /// 组装SQL的FROM部分: the main table, then one join for each other table, cut from the text
-        /// that Arrow2Sql writes for the arrow that reaches it. A further arrow between two tables
-        /// already joined adds its condition to the ON of the later one's join. Returns "" when a
-        /// table with a query is not linked to the main table.
+        /// 获取SQL的【FROM】部分
+        /// The main table, then one join for each other table, cut from the text that Arrow2Sql
+        /// writes for the arrow that reaches it. A further arrow between two tables already joined
+        /// adds its condition to the ON of the later one's join. Returns "" when a table with a
+        /// query is not linked to the main table.
         /// </summary>
         private string BuildFromClause(Table mainTable, Dictionary<Table, string> querySqls)
         {
