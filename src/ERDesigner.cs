@@ -477,7 +477,10 @@ namespace Kingdee.BOS.SQLDesigner
                 return "";//还在初始化完成界面
             }
             // The FROM part is built before the SELECT part so that Arrow2Sql has already filled
-            // doubleArrowKeys when BuildSelectClause reads it.
+            // doubleArrowKeys when BuildSelectClause reads it. Each table's fields first take their
+            // names from its own select list again, not the outer aliases of an earlier build.
+            foreach (var item in fromClauses)
+                this.SetFieldAlis(item.Key, item.Value);
             var oFromSql = BuildFromClause(mainTable, querySqls);
             var oSelSql = BuildSelectClause(mainTable, notSysfields, fromClauses);
             if (string.IsNullOrEmpty(oSelSql) || string.IsNullOrEmpty(oFromSql))

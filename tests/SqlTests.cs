@@ -56,6 +56,24 @@ namespace Kingdee.BOS.SQLDesigner.Tests
         }
 
         [Fact]
+        public void LinkMadeAfterABuild_JoinsOnTheTablesOwnColumn()
+        {
+            ERDesigner designer = new ERDesigner();
+            Table order = Host.AddTable(designer, "SAL_Order", "t1", true, "+FBillNo", "+FMaterialId");
+            Table material = Host.AddTable(designer, "BD_Material", "t2", false, "+FMaterialId", "+FName");
+            designer.BuildSql(() => "");
+            designer.AddArrow(order, 1, material, 0);
+
+            string sql = designer.BuildSql(() => "");
+
+            Assert.Contains("ON t1.FMATERIALID = t2.FMATERIALID" + Environment.NewLine, sql.ToUpper().Replace("T1.", "t1.").Replace("T2.", "t2."));
+            List<string[]> rows = Run(sql);
+            Assert.Equal(new[] { "FBillNo", "FMaterialId", "FName" }, rows[0]);
+            Assert.Equal(new[] { "SO1", "100", "Bolt" }, rows[1]);
+            Assert.Equal(4, rows.Count);
+        }
+
+        [Fact]
         public void MainTableAlone_SelectsItsTickedColumns()
         {
             ERDesigner designer = new ERDesigner();
