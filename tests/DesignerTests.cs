@@ -199,13 +199,13 @@ namespace Kingdee.BOS.SQLDesigner.Tests
                 Host.Raise(table._tableList, "OnMouseDown", Host.Mouse(MouseButtons.Left, glyph));
                 Assert.Equal(CheckState.Checked, table._tableList.Items[1].CheckState);
                 Assert.Equal(1, table._tableList.SelectedIndex);
-                Assert.Equal(new[] { "sql" }, events);
+                Assert.Equal(new[] { "check 1 Checked", "sql", "sql" }, events);
 
-                // The glyph of the selected row: the list toggles it and raises ItemCheck.
+                // The glyph of the selected row: the list toggles it.
                 Host.Raise(table._tableList, "OnMouseDown", Host.Mouse(MouseButtons.Left, glyph));
                 Assert.Equal(CheckState.Unchecked, table._tableList.Items[1].CheckState);
                 Assert.False(table.Columns[1].Selected);
-                Assert.Equal(new[] { "sql", "check 1 Unchecked", "sql" }, events);
+                Assert.Equal(new[] { "check 1 Checked", "sql", "sql", "check 1 Unchecked", "sql" }, events);
 
                 // A press on the text only selects.
                 Host.Raise(table._tableList, "OnMouseDown", Host.Mouse(MouseButtons.Left, new Point(40, row.Y + 2)));
@@ -217,18 +217,23 @@ namespace Kingdee.BOS.SQLDesigner.Tests
         public void HeaderCheckBoxAndSelectedRow_ReachTheColumnsAndEvents()
         {
             ERDesigner designer = new ERDesigner();
-            Table table = Host.AddTable(designer, "A", "t1", true, "FID", "FName");
+            Table table = Host.AddTable(designer, "A", "t1", true, "+FID", "FName");
             int sqlChanges = 0;
+            List<string> checks = new List<string>();
             List<Table> rowSelections = new List<Table>();
             designer.SQLChanged += delegate { sqlChanges++; };
+            designer.TableCheckChanged += (s, e) => checks.Add(e.Index + " " + e.CheckState);
             designer.TableSelectedChanged += (s, e) => rowSelections.Add(e.TablePanel);
             CheckBox header = Host.Find<CheckBox>(table, "checkBox1");
 
+            // Only the rows whose state changes report it.
             header.Checked = true;
             Assert.True(table.Columns[0].Selected && table.Columns[1].Selected);
+            Assert.Equal(new[] { "1 Checked" }, checks);
             header.Checked = false;
             Assert.False(table.Columns[0].Selected || table.Columns[1].Selected);
-            Assert.Equal(2, sqlChanges);
+            Assert.Equal(new[] { "1 Checked", "0 Unchecked", "1 Unchecked" }, checks);
+            Assert.Equal(5, sqlChanges);
 
             table._tableList.SelectedIndex = 1;
             Assert.Equal(new[] { table }, rowSelections);

@@ -15,7 +15,7 @@ namespace DevExpress.XtraEditors.Controls
     public delegate void ItemCheckEventHandler(object sender, ItemCheckEventArgs e);
 
     /// <summary>
-    /// Raised after the user changed the check state of a row.
+    /// Raised after the check state of a row changed, by the user or by code.
     /// </summary>
     public class ItemCheckEventArgs : EventArgs
     {
@@ -41,7 +41,8 @@ namespace DevExpress.XtraEditors.Controls
 
     /// <summary>
     /// One row of a CheckedListBoxControl. Equality is by reference, so an item can be a dictionary
-    /// key; a change of Value or CheckState repaints its row.
+    /// key; a change of Value or CheckState repaints its row, and a change of CheckState raises
+    /// the list's ItemCheck.
     /// </summary>
     public class CheckedListBoxItem
     {
@@ -63,7 +64,15 @@ namespace DevExpress.XtraEditors.Controls
         public CheckState CheckState
         {
             get { return checkState; }
-            set { checkState = value; Repaint(); }
+            set
+            {
+                if (checkState == value)
+                    return;
+                checkState = value;
+                Repaint();
+                if (owner != null)
+                    owner.OnItemCheck(this);
+            }
         }
 
         private void Repaint()

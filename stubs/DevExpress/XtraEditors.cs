@@ -70,8 +70,8 @@ namespace DevExpress.XtraEditors
 
     /// <summary>
     /// A list box whose rows are CheckedListBoxItems, each drawn as a check glyph at x = 2 followed
-    /// by its text. A press on the glyph of the selected row toggles it and raises ItemCheck; a
-    /// check state set from code raises nothing.
+    /// by its text. A press on the glyph of the selected row toggles it. Every change of a row's
+    /// check state, from a press or from code, raises ItemCheck.
     /// </summary>
     public class CheckedListBoxControl : ListBox, ISupportInitialize
     {
@@ -173,9 +173,13 @@ namespace DevExpress.XtraEditors
             {
                 CheckedListBoxItem item = Items[index];
                 item.CheckState = item.CheckState == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
-                if (ItemCheck != null)
-                    ItemCheck(this, new DevExpress.XtraEditors.Controls.ItemCheckEventArgs(index, item.CheckState));
             }
+        }
+
+        internal void OnItemCheck(CheckedListBoxItem item)
+        {
+            if (ItemCheck != null)
+                ItemCheck(this, new DevExpress.XtraEditors.Controls.ItemCheckEventArgs(ListItems.IndexOf(item), item.CheckState));
         }
 
         protected override void OnDrawItem(DrawItemEventArgs e)
