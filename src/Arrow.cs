@@ -257,6 +257,7 @@ namespace Kingdee.BOS.SQLDesigner
             if (this.arrowArea != null)
                 this.arrowArea.Dispose();
             this.arrowArea = new Region(gpath);
+            gpath.Dispose();
         }
 
         /// <summary>

@@ -56,6 +56,8 @@ namespace Kingdee.BOS.SQLDesigner
 
 		public void Clear()
 		{
+            // As in Remove, the designer keeps no current arrow that has left the list.
+            _parent.currentArrow = null;
 			List.Clear();
 			_parent.Invalidate();
 		}

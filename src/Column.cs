@@ -37,8 +37,8 @@ namespace Kingdee.BOS.SQLDesigner
         {
             get { return text; }
             // Assigning the same text does nothing. A real change is pushed to the bound list
-            // item.
-            set { if ( text == value ) return; text = value; Onchanged(); }
+            // item, after the stored flag takes the item's check state, so the user's check stays.
+            set { if ( text == value ) return; text = value; selected = Selected; Onchanged(); }
         } 
 
         public string Name
@@ -63,9 +63,9 @@ namespace Kingdee.BOS.SQLDesigner
                 else
                     return selected;
             }
-            // The early return compares with the stored flag, not the bound item. After the user
-            // toggles the item, assigning the stored value leaves the item as it is.
-            set { if ( selected.Equals( value ) ) return; selected = value; Onchanged(); }
+            // The early return compares with the effective state, so after the user toggles the
+            // item, assigning the other state still reaches the item.
+            set { if ( Selected.Equals( value ) ) return; selected = value; Onchanged(); }
         }
 
         public object Tag
@@ -107,8 +107,7 @@ namespace Kingdee.BOS.SQLDesigner
                 // from text.
                 if ( lstItem.Value.ToString() != text )
                     lstItem.Value = text;
-                // Reapplies the stored flag, so a text change also overwrites any check the user
-                // made on the item since.
+                // Reapplies the stored flag, which the Text setter first takes from the item.
                 if ( selected == true )
                     lstItem.CheckState = CheckState.Checked;
                 else
@@ -145,7 +144,7 @@ namespace Kingdee.BOS.SQLDesigner
         public virtual void loadFrom(BinaryReader reader, PersistContext ctx) 
         {
             // name and text go straight into fields without syncing. Selected goes through its
-            // setter, which syncs a bound item only when the flag changes.
+            // setter, which syncs a bound item only when its state changes.
             name = reader.ReadString();
             text = reader.ReadString();
             this.Selected = reader.ReadBoolean();

@@ -273,7 +273,7 @@ namespace Kingdee.BOS.SQLDesigner
 
         /// <summary>
         /// 将LoopUpEdit指定的表，设置为第一个表(Main-表)
-        /// 取消原有箭头
+        /// 原有箭头保留
         /// </summary>
         /// <param name="tablename"></param>
         public void MoveFirstTable(string tablename)
@@ -585,8 +585,8 @@ namespace Kingdee.BOS.SQLDesigner
                     oSelect = oSelect.ToUpper().Replace(item.Key.ToUpper(), item.Value);
                 }
             }
-            // The DISTINCT keyword from the query object is kept here, but ORDER BY is written
-            // before GROUP BY further down, in that order.
+            // The DISTINCT keyword from the query object is kept here; GROUP BY is written before
+            // ORDER BY further down.
             strbuilder.Append(" SELECT ").Append(oQuery.IsDistincted ? " DISTINCT " : "").Append(oSelect);
             if (!string.IsNullOrEmpty(notNeedTransFields))
             {
@@ -597,13 +597,13 @@ namespace Kingdee.BOS.SQLDesigner
             {
                 strbuilder.Append(" WHERE ").Append(oQuery.SQLWhere);
             }
-            if (!string.IsNullOrWhiteSpace(oQuery.SQLOrderBy))
-            {
-                strbuilder.Append(" ORDER BY ").Append(oQuery.SQLOrderBy);
-            }
             if (!string.IsNullOrWhiteSpace(oQuery.SQLGroupBy))
             {
                 strbuilder.Append(" GROUP BY ").Append(oQuery.SQLGroupBy);
+            }
+            if (!string.IsNullOrWhiteSpace(oQuery.SQLOrderBy))
+            {
+                strbuilder.Append(" ORDER BY ").Append(oQuery.SQLOrderBy);
             }
             return strbuilder.ToString();
         }
@@ -856,8 +856,6 @@ namespace Kingdee.BOS.SQLDesigner
                     }
                     if (item.CheckState == CheckState.Checked)
                     {
-                        if (sb.Length > 0)
-                            sb.Append(",");
                         //转换字段处理
                         if (oField.ElementType == 60523 && selFldMap.ContainsKey(oField.Key))
                         {
@@ -912,10 +910,16 @@ namespace Kingdee.BOS.SQLDesigner
                                     selectKeysToReplace.Add(beReplaceField, appendFields);
                                 }
                             }
+                            if (sb.Length > 0)
+                                sb.Append(",");
                             sb.Append(oFlexKey);
                         }
-                        else if (!sb.ToString().ContainsEx(oField.Key))
+                        // The comma in front matches whole select items only, so a key such as
+                        // Qty is not taken for one already listed because FQty is.
+                        else if (!("," + sb).ContainsEx("," + oField.Key))
                         {
+                            if (sb.Length > 0)
+                                sb.Append(",");
                             sb.Append(oField.Key);
                             transitionFieldNames.Add(oField.Key);
                         }
@@ -1960,9 +1964,10 @@ namespace Kingdee.BOS.SQLDesigner
                             if (colum1.Text == colum2.Text)
                             {
                                 // A column of table2 is linked at most once; with table1 A.ID and
-                                // table2 B.ID, "B_ID;" is recorded and later matches of B.ID are
-                                // skipped.
-                                colNamesTpVK = table2.Title + "_" + colum2.Text + ";";
+                                // table2 B.ID, ";B_ID;" is recorded and later matches of B.ID are
+                                // skipped. The leading ';' keeps "SAL_Order_ID;" from matching
+                                // Order.ID.
+                                colNamesTpVK = ";" + table2.Title + "_" + colum2.Text + ";";
                                 if (!colNamesValue.Contains(colNamesTpVK))
                                 {
                                     colNamesValue += colNamesTpVK;
@@ -1980,18 +1985,21 @@ namespace Kingdee.BOS.SQLDesigner
             int w = 20;
             int x = 10;
             int y = 10;
+            int h = 0;
             for (int i = 0; i < TablePanels.Count; i++)
             {
                 Table table = TablePanels[i];
                 // Tables flow left to right and wrap to a new row when the control width is
-                // reached, using the current table's height for the row step.
+                // reached, using the height of the row's tallest table for the row step.
                 if (Width < x + table.Width)
                 {
                     x = 10;
-                    y = y + table.Height + w;
+                    y = y + h + w;
+                    h = 0;
                 }
                 table.Location = new Point(x, y);
                 x = x + table.Width + w;
+                h = Math.Max(h, table.Height);
             }
             foreach(Arrow item in Arrows)
             {

@@ -43,8 +43,9 @@ namespace Kingdee.BOS.SQLDesigner
 			// -1, so it is inserted at the front and true is returned.
 			if(nIndex == 0) return false;
 			
-			this.List.Remove(a);
-			this.List.Insert(0, a);
+			// InnerList moves the panel without OnRemoveComplete, which would take its arrows.
+			this.InnerList.Remove(a);
+			this.InnerList.Insert(0, a);
 			return true;
 		}
 

@@ -253,6 +253,13 @@ namespace Kingdee.BOS.SQLDesigner.Tests
             Assert.Equal(CheckState.Checked, table._tableList.Items[0].CheckState);
             table._tableList.Items[0].CheckState = CheckState.Unchecked;
             Assert.False(column.Selected);
+
+            // The user's check outlives a new text, and code can still undo it.
+            column.Text = "Identifier";
+            Assert.False(column.Selected);
+            table._tableList.Items[0].CheckState = CheckState.Checked;
+            column.Selected = false;
+            Assert.False(column.Selected);
         }
 
         [Fact]
@@ -367,12 +374,14 @@ namespace Kingdee.BOS.SQLDesigner.Tests
             ERDesigner designer = new ERDesigner();
             Table t1 = Host.AddTable(designer, "A", "t1", true, "FID");
             Table t2 = Host.AddTable(designer, "B", "t2", false, "FID");
+            designer.AddArrow(t1, 0, t2, 0);
             int sqlChanges = 0;
             designer.SQLChanged += delegate { sqlChanges++; };
 
             designer.MoveFirstTable("b");
             Assert.Same(t2, designer.TablePanels[0]);
             Assert.Equal(1, sqlChanges);
+            Assert.Equal(1, designer.Arrows.Count);
 
             designer.MoveFirstTable("B");
             designer.MoveFirstTable("none");

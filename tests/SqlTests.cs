@@ -83,6 +83,12 @@ namespace Kingdee.BOS.SQLDesigner.Tests
 
             Assert.Equal(new[] { "FBillNo", "FQty" }, rows[0]);
             Assert.Equal(4, rows.Count);
+
+            // A key that ends another ticked key is selected too.
+            ERDesigner stock = new ERDesigner();
+            Host.AddForm("STK_Stock", "T_STK_STOCK", "FID", "FQty", "Qty");
+            Host.AddTable(stock, "STK_Stock", "t1", true, "+FQty", "+Qty");
+            Assert.StartsWith("SELECT " + Environment.NewLine + "\tt1.FQty,t1.Qty" + Environment.NewLine, stock.BuildSql(() => ""));
         }
 
         [Fact]
