@@ -515,9 +515,9 @@ namespace Kingdee.BOS.SQLDesigner
             string PkFieldName = oGroupMeta.GetForm().PkFieldName;
             List<string> txtSelectFldNames = new List<string>();
             List<string> strFieldNames = new List<string>();
-            bool hasntEntry = false;
-            var tableAlias2 = "t0";
-            var tableAlias3 = "t0_L";
+            bool hasMultiLangField = false;
+            var tableAlias = "t0";
+            var langTableAlias = "t0_L";
             // On first use the table's form id is kept as the group table name and the table is
             // switched to the group form's first entry; later builds skip this because
             // GroupTableName is then set.
@@ -534,7 +534,7 @@ namespace Kingdee.BOS.SQLDesigner
                 // The primary key is always selected from the base table alias t0.
                 if (Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(item.FieldName, PkFieldName))
                 {
-                    txtSelectFldNames.Add(string.Format("{0}.{1} AS {2}", tableAlias2, item.FieldName, fieldName));
+                    txtSelectFldNames.Add(string.Format("{0}.{1} AS {2}", tableAlias, item.FieldName, fieldName));
                     strFieldNames.Add(fieldName);
                     continue;
                 }
@@ -543,10 +543,10 @@ namespace Kingdee.BOS.SQLDesigner
                 // is silently left out.
                 if (grpFld == null || !Kingdee.BOS.Util.StringUtils.EqualsIgnoreCase(grpFld.Entity.Key, oGroupMeta.Entrys[0].Key))
                     continue;
-                var isMultiLangField = grpFld is MultiLangTextField == true;
+                var isMultiLangField = grpFld is MultiLangTextField;
                 if (isMultiLangField)
-                    hasntEntry = true;
-                txtSelectFldNames.Add(string.Format("{0}.{1} AS {2}", isMultiLangField ? tableAlias3 : tableAlias2, item.FieldName, fieldName));
+                    hasMultiLangField = true;
+                txtSelectFldNames.Add(string.Format("{0}.{1} AS {2}", isMultiLangField ? langTableAlias : tableAlias, item.FieldName, fieldName));
                 strFieldNames.Add(fieldName);
             }
             sqlFields.Add(table, string.Join(",", strFieldNames));
@@ -554,14 +554,14 @@ namespace Kingdee.BOS.SQLDesigner
             sqlSelects.Add(table, sqlSel);
 
             var strbuilder = new StringBuilder();
-            strbuilder.AppendFormat(" FROM {0} {1} ", oTable.GroupTableName, tableAlias2);
+            strbuilder.AppendFormat(" FROM {0} {1} ", oTable.GroupTableName, tableAlias);
             strbuilder.AppendLine();
             // Multilingual text lives in the "_L" table, so it is joined only when such a field is
             // selected, limited to the current thread culture's locale id.
-            if (hasntEntry)
+            if (hasMultiLangField)
             {
-                strbuilder.AppendFormat(" LEFT JOIN {0} {1} ", oTable.GroupTableName + "_L", tableAlias3);
-                strbuilder.AppendFormat(" ON ({0}.{1}={2}.{3} AND {4}.FLOCALEID={5})", tableAlias2, PkFieldName, tableAlias3, PkFieldName, tableAlias3, System.Threading.Thread.CurrentThread.CurrentCulture.LCID);
+                strbuilder.AppendFormat(" LEFT JOIN {0} {1} ", oTable.GroupTableName + "_L", langTableAlias);
+                strbuilder.AppendFormat(" ON ({0}.{1}={2}.{3} AND {4}.FLOCALEID={5})", tableAlias, PkFieldName, langTableAlias, PkFieldName, langTableAlias, System.Threading.Thread.CurrentThread.CurrentCulture.LCID);
                 strbuilder.AppendLine();
             }
             querySqls.Add(table, "SELECT " + sqlSel + Environment.NewLine + strbuilder);
@@ -1710,7 +1710,7 @@ namespace Kingdee.BOS.SQLDesigner
         private int _handle;
         private Point _ptFirst;
         private Table _selectTable;
-        private Point _ptptsPrevious;
+        private Point _ptPrevious;
         private int offset;
 
         [Browsable(false)]
@@ -1788,7 +1788,7 @@ namespace Kingdee.BOS.SQLDesigner
             Point pt = this.PointToScreen(table.Location);
             Rectangle rCurr = new Rectangle(pt, new Size(table.Size.Width, table.Size.Height));
             ControlPaint.DrawReversibleFrame(rCurr, Color.Black, FrameStyle.Thick);
-            _ptptsPrevious = ptCurr;
+            _ptPrevious = ptCurr;
         }
 
         internal void DragTableing(Table table, Point ptCurr)
@@ -1798,7 +1798,7 @@ namespace Kingdee.BOS.SQLDesigner
             // position and draws nothing.
             if (!this.ClientRectangle.Contains(this.PointToClient(ptCurr)))
             {
-                System.Windows.Forms.Cursor.Position = _ptptsPrevious;
+                System.Windows.Forms.Cursor.Position = _ptPrevious;
                 return;
             }
             Rectangle rPrev = new Rectangle(p, new Size(table.Size.Width, table.Size.Height));
@@ -1815,60 +1815,60 @@ namespace Kingdee.BOS.SQLDesigner
             switch (_handle)
             {
                 case 1:
-                    nx = rPrev.Left + _ptptsPrevious.X - _ptFirst.X;
-                    ny = rPrev.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cx = rPrev.Width + _ptFirst.X - _ptptsPrevious.X;
-                    cy = rPrev.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    nx = rPrev.Left + _ptPrevious.X - _ptFirst.X;
+                    ny = rPrev.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cx = rPrev.Width + _ptFirst.X - _ptPrevious.X;
+                    cy = rPrev.Height + _ptFirst.Y - _ptPrevious.Y;
                     _nx = rPrev.Left + (ptCurr.X - _ptFirst.X);
                     _ny = rPrev.Top + (ptCurr.Y - _ptFirst.Y);
                     _cx = rPrev.Width + _ptFirst.X - ptCurr.X;
                     _cy = rPrev.Height + _ptFirst.Y - ptCurr.Y;
                     break;
                 case 2:
-                    ny = rPrev.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cy = rPrev.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    ny = rPrev.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cy = rPrev.Height + _ptFirst.Y - _ptPrevious.Y;
                     _ny = rPrev.Top + (ptCurr.Y - _ptFirst.Y);
                     _cy = rPrev.Height + _ptFirst.Y - ptCurr.Y;
                     break;
                 case 3:
-                    ny = rPrev.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cx = rPrev.Width + _ptptsPrevious.X - _ptFirst.X;
-                    cy = rPrev.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    ny = rPrev.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cx = rPrev.Width + _ptPrevious.X - _ptFirst.X;
+                    cy = rPrev.Height + _ptFirst.Y - _ptPrevious.Y;
                     _ny = rPrev.Top + (ptCurr.Y - _ptFirst.Y);
                     _cx = rPrev.Width + (ptCurr.X - _ptFirst.X);
                     _cy = rPrev.Height + _ptFirst.Y - ptCurr.Y;
                     break;
                 case 4:
-                    cx = rPrev.Width + _ptptsPrevious.X - _ptFirst.X;
+                    cx = rPrev.Width + _ptPrevious.X - _ptFirst.X;
                     _cx = rPrev.Width + (ptCurr.X - _ptFirst.X);
                     break;
                 case 5:
-                    cx = rPrev.Width + _ptptsPrevious.X - _ptFirst.X;
-                    cy = rPrev.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    cx = rPrev.Width + _ptPrevious.X - _ptFirst.X;
+                    cy = rPrev.Height + _ptPrevious.Y - _ptFirst.Y;
                     _cx = rPrev.Width + (ptCurr.X - _ptFirst.X);
                     _cy = rPrev.Height + (ptCurr.Y - _ptFirst.Y);
                     break;
                 case 6:
-                    cy = rPrev.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    cy = rPrev.Height + _ptPrevious.Y - _ptFirst.Y;
                     _cy = rPrev.Height + (ptCurr.Y - _ptFirst.Y);
                     break;
                 case 7:
-                    nx = rPrev.Left + _ptptsPrevious.X - _ptFirst.X;
-                    cx = rPrev.Width + _ptFirst.X - _ptptsPrevious.X;
-                    cy = rPrev.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    nx = rPrev.Left + _ptPrevious.X - _ptFirst.X;
+                    cx = rPrev.Width + _ptFirst.X - _ptPrevious.X;
+                    cy = rPrev.Height + _ptPrevious.Y - _ptFirst.Y;
                     _nx = rPrev.Left + (ptCurr.X - _ptFirst.X);
                     _cx = rPrev.Width + _ptFirst.X - ptCurr.X;
                     _cy = rPrev.Height + (ptCurr.Y - _ptFirst.Y);
                     break;
                 case 8:
-                    nx = rPrev.Left + _ptptsPrevious.X - _ptFirst.X;
+                    nx = rPrev.Left + _ptPrevious.X - _ptFirst.X;
                     _nx = rPrev.Left + (ptCurr.X - _ptFirst.X);
-                    cx = rPrev.Width + _ptFirst.X - _ptptsPrevious.X;
+                    cx = rPrev.Width + _ptFirst.X - _ptPrevious.X;
                     _cx = rPrev.Width + _ptFirst.X - ptCurr.X;
                     break;
                 case 9:
-                    nx = rPrev.Left + _ptptsPrevious.X - _ptFirst.X;
-                    ny = rPrev.Top + _ptptsPrevious.Y - _ptFirst.Y;
+                    nx = rPrev.Left + _ptPrevious.X - _ptFirst.X;
+                    ny = rPrev.Top + _ptPrevious.Y - _ptFirst.Y;
                     _nx = rPrev.Left + (ptCurr.X - _ptFirst.X);
                     _ny = rPrev.Top + (ptCurr.Y - _ptFirst.Y);
                     break;
@@ -1879,7 +1879,7 @@ namespace Kingdee.BOS.SQLDesigner
             // when drawn twice, then the new frame is drawn.
             ControlPaint.DrawReversibleFrame(r, Color.Black, FrameStyle.Thick);
             ControlPaint.DrawReversibleFrame(r2, Color.Black, FrameStyle.Thick);
-            _ptptsPrevious = ptCurr;
+            _ptPrevious = ptCurr;
         }
 
         internal void EndDragTable(Table table, Point ptCurr)
@@ -1890,42 +1890,42 @@ namespace Kingdee.BOS.SQLDesigner
             switch (_handle)
             {
                 case 1:
-                    nx = rTl.Left + _ptptsPrevious.X - _ptFirst.X;
-                    ny = rTl.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cx = rTl.Width + _ptFirst.X - _ptptsPrevious.X;
-                    cy = rTl.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    nx = rTl.Left + _ptPrevious.X - _ptFirst.X;
+                    ny = rTl.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cx = rTl.Width + _ptFirst.X - _ptPrevious.X;
+                    cy = rTl.Height + _ptFirst.Y - _ptPrevious.Y;
                     break;
                 case 2:
-                    ny = rTl.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cy = rTl.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    ny = rTl.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cy = rTl.Height + _ptFirst.Y - _ptPrevious.Y;
                     break;
                 case 3:
-                    ny = rTl.Top + _ptptsPrevious.Y - _ptFirst.Y;
-                    cx = rTl.Width + _ptptsPrevious.X - _ptFirst.X;
-                    cy = rTl.Height + _ptFirst.Y - _ptptsPrevious.Y;
+                    ny = rTl.Top + _ptPrevious.Y - _ptFirst.Y;
+                    cx = rTl.Width + _ptPrevious.X - _ptFirst.X;
+                    cy = rTl.Height + _ptFirst.Y - _ptPrevious.Y;
                     break;
                 case 4:
-                    cx = rTl.Width + _ptptsPrevious.X - _ptFirst.X;
+                    cx = rTl.Width + _ptPrevious.X - _ptFirst.X;
                     break;
                 case 5:
-                    cx = rTl.Width + _ptptsPrevious.X - _ptFirst.X;
-                    cy = rTl.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    cx = rTl.Width + _ptPrevious.X - _ptFirst.X;
+                    cy = rTl.Height + _ptPrevious.Y - _ptFirst.Y;
                     break;
                 case 6:
-                    cy = rTl.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    cy = rTl.Height + _ptPrevious.Y - _ptFirst.Y;
                     break;
                 case 7:
-                    nx = rTl.Left + _ptptsPrevious.X - _ptFirst.X;
-                    cx = rTl.Width + _ptFirst.X - _ptptsPrevious.X;
-                    cy = rTl.Height + _ptptsPrevious.Y - _ptFirst.Y;
+                    nx = rTl.Left + _ptPrevious.X - _ptFirst.X;
+                    cx = rTl.Width + _ptFirst.X - _ptPrevious.X;
+                    cy = rTl.Height + _ptPrevious.Y - _ptFirst.Y;
                     break;
                 case 8:
-                    nx = rTl.Left + _ptptsPrevious.X - _ptFirst.X;
-                    cx = rTl.Width + _ptFirst.X - _ptptsPrevious.X;
+                    nx = rTl.Left + _ptPrevious.X - _ptFirst.X;
+                    cx = rTl.Width + _ptFirst.X - _ptPrevious.X;
                     break;
                 case 9:
-                    nx = rTl.Left + _ptptsPrevious.X - _ptFirst.X;
-                    ny = rTl.Top + _ptptsPrevious.Y - _ptFirst.Y;
+                    nx = rTl.Left + _ptPrevious.X - _ptFirst.X;
+                    ny = rTl.Top + _ptPrevious.Y - _ptFirst.Y;
                     break;
             }
             Rectangle r = new Rectangle(nx, ny, cx, cy);
