@@ -398,7 +398,7 @@ namespace Kingdee.BOS.SQLDesigner
         public string BuildSql(Func<string> GetFilterClause, Func<WNTable, string> GetFilterClausePerTable = null)
         {
             var querySqls = new Dictionary<Table, string>();
-            var fromClauses = new Dictionary<Table, string>();
+            var sqlSelects = new Dictionary<Table, string>();
             var notSysfields = new Dictionary<Table, string>();
             Table mainTable = null;
 
@@ -418,7 +418,7 @@ namespace Kingdee.BOS.SQLDesigner
                 }
                 if (tableWn.IsGroupField)
                 {
-                    DoGroupFieldTable(tableUI, querySqls, fromClauses, notSysfields);
+                    DoGroupFieldTable(tableUI, querySqls, sqlSelects, notSysfields);
                     continue;
                 }
                 var oMetaSER = new MetadataServiceProxy();
@@ -446,7 +446,7 @@ namespace Kingdee.BOS.SQLDesigner
                 {
                     IsQueryFromWnReport = true,
                     FormId = tableWn.SourceFormId,
-                    SelectItems = SelectorItemInfo.CreateItems(string.Join(",", fldKeys)),
+                    SelectItems = SelectorItemInfo.CreateItems(fldKeys),
                     FilterClauseWihtKey = GetFilterClausePerTable == null ? "" : GetFilterClausePerTable(tableWn)//根据已选界面上的字段info获得过滤条件字符格式
                 };
                 var service = new QueryServiceProxy();
@@ -461,10 +461,10 @@ namespace Kingdee.BOS.SQLDesigner
                 if (!string.IsNullOrEmpty(notNeedTransAlis))
                     notSysfs = notSysfs + "," + notNeedTransAlis;
                 notSysfields.Add(tableUI, notSysfs);
-                var fromClause = queryObject.SQLSelect.Replace(Environment.NewLine, "");
+                var sqlSelect = queryObject.SQLSelect.Replace(Environment.NewLine, "");
                 if (!string.IsNullOrEmpty(notNeedTransNames))
-                    fromClause = fromClause + "," + notNeedTransNames;
-                fromClauses.Add(tableUI, fromClause);
+                    sqlSelect = sqlSelect + "," + notNeedTransNames;
+                sqlSelects.Add(tableUI, sqlSelect);
             }
             // A missing main table is reported as a localized message in place of SQL, so callers
             // must not assume the returned text is always a query.
@@ -479,10 +479,10 @@ namespace Kingdee.BOS.SQLDesigner
             // The FROM part is built before the SELECT part so that Arrow2Sql has already filled
             // doubleArrowKeys when BuildSelectClause reads it. Each table's fields first take their
             // names from its own select list again, not the outer aliases of an earlier build.
-            foreach (var item in fromClauses)
+            foreach (var item in sqlSelects)
                 this.SetFieldAlis(item.Key, item.Value);
             var oFromSql = BuildFromClause(mainTable, querySqls);
-            var oSelSql = BuildSelectClause(mainTable, notSysfields, fromClauses);
+            var oSelSql = BuildSelectClause(mainTable, notSysfields, sqlSelects);
             if (string.IsNullOrEmpty(oSelSql) || string.IsNullOrEmpty(oFromSql))
                 return "";
 
@@ -641,7 +641,7 @@ namespace Kingdee.BOS.SQLDesigner
 
         private string BuildSelectClause(Table mainTable,Dictionary<Table,string> SQLFields, Dictionary<Table,string> SQLSelects)
         {
-            HashSet<string> allfiledKeys = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
+            HashSet<string> allFieldKeys = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT ").Append(Environment.NewLine);
 
@@ -655,7 +655,7 @@ namespace Kingdee.BOS.SQLDesigner
                 // Every main-table column is selected under its own name, and that name is
                 // recorded so a later table's column with the same name can be detected.
                 sb.Append(string.Format("{0}.{1}", mainTable.GetAlias(), field)).Append(",");
-                allfiledKeys.Add(field);
+                allFieldKeys.Add(field);
             }
             //主表设置 
             this.SetFieldAlis(mainTable, SQLSelects[mainTable]);
@@ -677,7 +677,7 @@ namespace Kingdee.BOS.SQLDesigner
                         string fldName = "";
                         // Names are compared without regard to case, so FName and FNAME count as
                         // the same column.
-                        if (allfiledKeys.Contains(field))//有同名字段
+                        if (allFieldKeys.Contains(field))//有同名字段
                         {
                             if (doubleArrowKeys.Contains(field))
                             {
@@ -697,7 +697,7 @@ namespace Kingdee.BOS.SQLDesigner
                             alias = string.Format(" As {0}", fldName);
                         }
                         sb.Append(string.Format("{0}.{1}{2}", table.GetAlias(), field, alias)).Append(",");
-                        allfiledKeys.Add(field);
+                        allFieldKeys.Add(field);
                         if (!string.IsNullOrEmpty(fldName))
                         {
                             this.SetFieldAlis(table, SQLSelects[table], field, fldName);
@@ -724,12 +724,12 @@ namespace Kingdee.BOS.SQLDesigner
         /// </summary>
         private void SetFieldAlis(Table table,string SQLSelect,string fieldname = null, string alis = null)
         {
-            var selectpans = SQLSelect.Split(',');
+            var selectItems = SQLSelect.Split(',');
             if(!string.IsNullOrEmpty(fieldname))
             {
-                selectpans = selectpans.Where(s => s.Contains(fieldname)).ToArray();
+                selectItems = selectItems.Where(s => s.Contains(fieldname)).ToArray();
             }
-            foreach (var s in selectpans)
+            foreach (var s in selectItems)
             {
                 // Splits on several spellings of AS; "aS" has no surrounding spaces, so a name
                 // that contains those letters would also be split, which the length check below
@@ -756,7 +756,7 @@ namespace Kingdee.BOS.SQLDesigner
                 aliasname = aliasnameparts[aliasnameparts.Length - 1];
                 if (string.IsNullOrEmpty(fieldname) || string.Compare(fieldname, name, true) == 0)
                 {
-                    if (!string.IsNullOrEmpty(fieldname) && !string.IsNullOrEmpty(fieldname))
+                    if (!string.IsNullOrEmpty(fieldname))
                     {
                         aliasname = alis;
                     }
@@ -860,11 +860,11 @@ namespace Kingdee.BOS.SQLDesigner
                         if (oField.ElementType == 60523 && selFldMap.ContainsKey(oField.Key))
                         {
                             var oFlexKey = oField.Key;
-                            var oSelselectFlds = selFldMap[oField.Key];
+                            var oSelectFlds = selFldMap[oField.Key];
                             var appendFields = "";
                             var fGap = " || ';' || ";
                             var beReplaceField = oField.Key;
-                            foreach (var oSelectProperty in oSelselectFlds)
+                            foreach (var oSelectProperty in oSelectFlds)
                             {
                                 // The property whose name equals the field key is not appended;
                                 // its select name becomes the text to replace in the SQL from the
@@ -1947,8 +1947,8 @@ namespace Kingdee.BOS.SQLDesigner
             // All existing links are dropped, including ones drawn by hand, before links are
             // rebuilt by matching column captions.
             Arrows.Clear();
-            string colNamesValue = "";
-            string colNamesTpVK = "";
+            string linkedColNames = "";
+            string colNameKey = "";
             for (int i = 0; i < TablePanels.Count - 1; i++)
             {
                 Table table1 = TablePanels[i];
@@ -1957,20 +1957,20 @@ namespace Kingdee.BOS.SQLDesigner
                     Table table2 = TablePanels[j];
                     for (int k = 0; k < table1.Columns.Count; k++)
                     {
-                        Column colum1 = table1.Columns[k];
+                        Column column1 = table1.Columns[k];
                         for (int l = 0; l < table2.Columns.Count; l++)
                         {
-                            Column colum2 = table2.Columns[l];
-                            if (colum1.Text == colum2.Text)
+                            Column column2 = table2.Columns[l];
+                            if (column1.Text == column2.Text)
                             {
                                 // A column of table2 is linked at most once; with table1 A.ID and
                                 // table2 B.ID, ";B_ID;" is recorded and later matches of B.ID are
                                 // skipped. The leading ';' keeps "SAL_Order_ID;" from matching
                                 // Order.ID.
-                                colNamesTpVK = ";" + table2.Title + "_" + colum2.Text + ";";
-                                if (!colNamesValue.Contains(colNamesTpVK))
+                                colNameKey = ";" + table2.Title + "_" + column2.Text + ";";
+                                if (!linkedColNames.Contains(colNameKey))
                                 {
-                                    colNamesValue += colNamesTpVK;
+                                    linkedColNames += colNameKey;
                                     AddArrow(table1, k, table2, l);
                                 }
                             }
