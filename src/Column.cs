@@ -59,7 +59,7 @@ namespace Kingdee.BOS.SQLDesigner
                 // Once bound, the list item's check state decides. Indeterminate counts as
                 // unselected, and the stored flag only applies before binding.
                 if ( lstItem != null )
-                    return lstItem.CheckState == CheckState.Checked ? true : false;
+                    return lstItem.CheckState == CheckState.Checked;
                 else
                     return selected;
             }

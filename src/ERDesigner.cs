@@ -157,8 +157,7 @@ namespace Kingdee.BOS.SQLDesigner
             get{return canMove;}
             set
             {
-                if (
-                    CanMove == value)
+                if (CanMove == value)
                     return;
                 
                 canMove = value;
@@ -332,10 +331,7 @@ namespace Kingdee.BOS.SQLDesigner
                 ArrowInformationArgs args = new ArrowInformationArgs(arrow, arrows);
                 BeforeAddArrow(this, args);
                 if (args.Cancel)
-                {
-                    arrow = null;
                     return null;
-                }
             }
 
             Arrows.Add(arrow);
@@ -982,8 +978,7 @@ namespace Kingdee.BOS.SQLDesigner
                     }
                     else if (table == arrow.Destination)
                     {
-                        string key;
-                        key = arrow.Destination.GetColumnKey(arrow.DestinationIndex);
+                        string key = arrow.Destination.GetColumnKey(arrow.DestinationIndex);
                         if (string.Compare(wnfield.Key, key) == 0)
                             return true;
                     }
@@ -1157,7 +1152,6 @@ namespace Kingdee.BOS.SQLDesigner
                 opt.ShowDialog();
                 if (opt.IsChanged)
                     fireSQLChanged();
-                opt = null;
             }
         }
 
@@ -1206,7 +1200,6 @@ namespace Kingdee.BOS.SQLDesigner
 				opt.ShowDialog();
                 if (opt.IsChanged)
                     fireSQLChanged();
-                opt = null;
 			}
 			base.OnMouseDoubleClick (e);
 		}
@@ -1514,7 +1507,7 @@ namespace Kingdee.BOS.SQLDesigner
 
         private float valueInScrollRange(float value, DevExpress.XtraEditors.ScrollBarBase scrollBar)
         {
-            return (float)Math.Min(Math.Max(value, (float)scrollBar.Minimum), (float)scrollBar.Maximum);
+            return Math.Min(Math.Max(value, scrollBar.Minimum), scrollBar.Maximum);
         }
 
         private void ScrollEvent(object sender, ScrollEventArgs e)
@@ -1676,7 +1669,7 @@ namespace Kingdee.BOS.SQLDesigner
                     return new TablePanelCollection(this);
                 case 3:
                     return new Table(this);
-                case 4:
+                case (int)ClassId.Column:
                     return new Column();
                 case 5:
                     return new Arrow(this);
@@ -1786,7 +1779,7 @@ namespace Kingdee.BOS.SQLDesigner
             _handle = handle;
             _ptFirst = ptCurr;
             Point pt = this.PointToScreen(table.Location);
-            Rectangle rCurr = new Rectangle(pt, new Size(table.Size.Width, table.Size.Height));
+            Rectangle rCurr = new Rectangle(pt, table.Size);
             ControlPaint.DrawReversibleFrame(rCurr, Color.Black, FrameStyle.Thick);
             _ptPrevious = ptCurr;
         }
@@ -1801,7 +1794,7 @@ namespace Kingdee.BOS.SQLDesigner
                 System.Windows.Forms.Cursor.Position = _ptPrevious;
                 return;
             }
-            Rectangle rPrev = new Rectangle(p, new Size(table.Size.Width, table.Size.Height));
+            Rectangle rPrev = new Rectangle(p, table.Size);
             int nx = rPrev.Left;
             int ny = rPrev.Top;
             int cx = rPrev.Width;
@@ -1885,7 +1878,7 @@ namespace Kingdee.BOS.SQLDesigner
         internal void EndDragTable(Table table, Point ptCurr)
         {
             Point pt = this.PointToScreen(table.Location);
-            Rectangle rTl = new Rectangle(pt, new Size(table.Size.Width, table.Size.Height));
+            Rectangle rTl = new Rectangle(pt, table.Size);
             int cx = rTl.Width, cy = rTl.Height, nx = rTl.Left, ny = rTl.Top;
             switch (_handle)
             {

@@ -382,8 +382,7 @@ namespace Kingdee.BOS.SQLDesigner
                 Cursor = _parent.CurArrow;
                 return;
             }
-            Point point = new Point();
-            point = new Point((int)pt.X, (int)pt.Y);
+            Point point = new Point((int)pt.X, (int)pt.Y);
             _parent.DragTableing(this, PointToScreen(point));
         }
 
@@ -409,7 +408,7 @@ namespace Kingdee.BOS.SQLDesigner
                 _title.Location = new Point(sideLeft, sideLeft);
                 _title.Size = new Size(Size.Width - (2 * sideLeft), titleHeight);
             }
-            _tableList.Location = new Point(3, titleHeight + 3);
+            _tableList.Location = new Point(sideLeft, titleHeight + sideLeft);
             _tableList.Size = new Size(Size.Width - (2 * sideLeft), Size.Height - titleHeight - 2 * sideLeft);
             _parent.UpdatePanelArrow(this);
         }
@@ -704,8 +703,8 @@ namespace Kingdee.BOS.SQLDesigner
             this.Height = reader.ReadInt32();
             checkBox1.Checked = reader.ReadBoolean();
             TableID = reader.ReadString();
-            int titles_count = reader.ReadInt32();
-            for (int i = 0; i <= titles_count - 1; i++)
+            int columnCount = reader.ReadInt32();
+            for (int i = 0; i <= columnCount - 1; i++)
             {
                 ctx.loadReference(this);
             }
@@ -718,7 +717,7 @@ namespace Kingdee.BOS.SQLDesigner
         /// </summary>
         public void setReference(int refId, IPersists obj)
         {
-            Columns.Add(((Column)obj));
+            Columns.Add((Column)obj);
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace Kingdee.BOS.SQLDesigner
 			g.TransformPoints(CoordinateSpace.Device, CoordinateSpace.World, pt);
 			// Coordinates are rounded to the nearest pixel here, while the ref overload below
 			// truncates, so the two can differ by one pixel.
-			return new Point((int)(Math.Round((double)pt[0].X)), (int)(Math.Round((double)pt[0].Y)));
+			return new Point((int)Math.Round(pt[0].X), (int)Math.Round(pt[0].Y));
 		}	//docToDevice
 
         //文件坐标转换为设备坐标
