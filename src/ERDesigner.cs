@@ -341,7 +341,7 @@ namespace Kingdee.BOS.SQLDesigner
         #endregion
 
 
-        #region 上次箭头
+        #region 删除箭头
         /// <summary>
         /// 删除箭头
         /// </summary>
